@@ -1,5 +1,4 @@
 using UnityEngine;
-using DigitalRuby.SoccerBall;
 
 public class MonsterController : MonoBehaviour {
     public MonsterRef MonsterRef;

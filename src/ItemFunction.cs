@@ -1,0 +1,4 @@
+public enum ItemFunction {
+	Heal,
+	Summon
+}

@@ -1,0 +1,4 @@
+public enum PlayMode {
+	Attacking,
+	Taming
+}
