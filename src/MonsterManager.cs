@@ -49,7 +49,7 @@ public class MonsterManager : MonoBehaviour  {
             ItemBag.Add(ItemRef.Potion);
             ItemBag.Add(ItemRef.Summon);
 
-            SaveMobs();
+            SaveItems();
         }
         else {
             LoadMobs();
