@@ -25,9 +25,9 @@ public class Host {
 		Engine.Frame();
 	}
 
-	// Runs one command line; false at "quit".
+	// Runs one command line (a "#" after a space starts a comment); false at "quit".
 	public bool Run(string line) {
-		List<string> words = Regex.Matches(line.Split('#')[0], "\"[^\"]*\"|\\S+").Select(m => m.Value.Trim('"')).ToList();
+		List<string> words = Regex.Matches(Regex.Replace(line, "(^|\\s)#.*", ""), "\"[^\"]*\"|\\S+").Select(m => m.Value.Trim('"')).ToList();
 		if (words.Count == 0) {
 			return true;
 		}
