@@ -85,7 +85,7 @@ namespace UnityEngine {
 			foreach (Timer timer in timers.ToList()) {
 				if (!timer.Owner) {
 					timers.Remove(timer);
-				} else if (timer.Due <= Time.time && timers.Contains(timer)) {
+				} else if (timer.Due <= Time.time) {
 					if (timer.Repeat > 0f) {
 						timer.Due += timer.Repeat;
 					} else {
