@@ -92,20 +92,14 @@ public class Host {
 		Match indexed = Regex.Match(objectName, "^(.*)#(\\d+)$");
 		int index = indexed.Success ? int.Parse(indexed.Groups[2].Value) - 1 : 0;
 		string name = indexed.Success ? indexed.Groups[1].Value : objectName;
-		Component target = null;
-		MethodInfo method = null;
-		GameObject found = Object.FindObjectsOfType(typeof(Transform)).Cast<Transform>().Select(t => t.gameObject).Where(g => g.name == name).Skip(index).FirstOrDefault();
-		foreach (Component component in found ? Object.FindObjectsOfType(typeof(Component)).Cast<Component>().Where(c => c.gameObject == found) : Enumerable.Empty<Component>()) {
-			method = component.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public);
-			if (method != null) {
-				target = component;
-				break;
-			}
-		}
-		if (method == null) {
+		Component[] components = Object.FindObjectsOfType(typeof(Component)).Cast<Component>().ToArray();
+		GameObject found = components.OfType<Transform>().Select(t => t.gameObject).Where(g => g.name == name).Skip(index).FirstOrDefault();
+		Component target = components.FirstOrDefault(c => c.gameObject == found && c.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public) != null);
+		if (!target) {
 			Console.Error.WriteLine("no active object \"" + objectName + "\" with a method " + methodName);
 			return;
 		}
+		MethodInfo method = target.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public);
 		ParameterInfo[] parameters = method.GetParameters();
 		object[] values = parameters.Length == 0 ? null : new object[] { parameters[0].ParameterType == typeof(int) ? int.Parse(argument) : argument };
 		Catch(() => method.Invoke(target, values));
