@@ -529,6 +529,10 @@ public class GameManager : MonoBehaviour {
     public void UseItem(int itemId) {
         ItemRef itemRef = (ItemRef)itemId;
 
+        if (this.myMonster == null) {
+            return;
+        }
+
         // Check for inventory
         if (this.monsterManager.ItemBag.Contains(itemRef)) {
             Item item = Item.GetItemByRef(itemRef);
@@ -562,7 +566,9 @@ public class GameManager : MonoBehaviour {
 
     public void RunAway() {
         // Health is saved first, so running away keeps the damage taken.
-        this.currentTeamMember.Health = this.myMonster.Health;
+        if (this.myMonster != null) {
+            this.currentTeamMember.Health = this.myMonster.Health;
+        }
         this.monsterManager.SaveMobs();
 
         Destroy(this.myMonster);

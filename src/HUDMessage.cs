@@ -23,6 +23,8 @@ public class HUDMessage : MonoBehaviour {
     }
 
     public void ShowMessage(string message) {
+        CancelInvoke("DoFadeOut");
+        StopCoroutine("FadeOut");
         myText.color = startColour;
         myText.SetText(message);
         Invoke("DoFadeOut", waitTime);

@@ -19,6 +19,7 @@ public class MonsterList : MonoBehaviour {
     private void Start() {
         if (!GameObject.Find("Monster Manager")) { // if this scene is loaded first
             Application.LoadLevel("Map");
+            return;
         }
 
         monsterManager = GameObject.Find("Monster Manager").GetComponent<MonsterManager>();

@@ -209,7 +209,7 @@ public class MonsterManager : MonoBehaviour  {
                 if (arr.Length >= 7) {
                     nickname = arr[6];
                 }
-                TamedMonster m = new TamedMonster(monsterRef, level, exp, health, AttackRef.Standard, nickname );
+                TamedMonster m = new TamedMonster(monsterRef, level, exp, health, attackref, nickname );
                 TamedMonsters.Add(m);
                 if (teamStatus) {
                     Team.Add(m);

@@ -41,5 +41,6 @@ public class StartTests {
 		Time.timeScale = 10f;
 		next.Play("wait 0.7");
 		Assert.Equal("Map", next.Scene);
+		Assert.Equal(6, next.Manager.ItemBag.Count);
 	}
 }

@@ -23,6 +23,7 @@ namespace UnityEngine {
 		class Routine {
 			public MonoBehaviour Owner;
 			public IEnumerator Steps;
+			public string Method;
 			public int Frame;
 		}
 
@@ -143,12 +144,20 @@ namespace UnityEngine {
 			timers.Add(new Timer { Owner = owner, Method = method, Due = Time.time + time, Repeat = repeat });
 		}
 
+		internal static void CancelInvoke(MonoBehaviour owner, string method) {
+			timers.RemoveAll(timer => timer.Owner == owner && timer.Method == method);
+		}
+
 		// A coroutine runs at once up to its first yield, then one step a frame.
-		internal static void AddCoroutine(MonoBehaviour owner, IEnumerator steps) {
-			Routine routine = new Routine { Owner = owner, Steps = steps, Frame = Time.frameCount };
+		internal static void AddCoroutine(MonoBehaviour owner, IEnumerator steps, string method) {
+			Routine routine = new Routine { Owner = owner, Steps = steps, Method = method, Frame = Time.frameCount };
 			if (Step(routine)) {
 				routines.Add(routine);
 			}
+		}
+
+		internal static void StopCoroutine(MonoBehaviour owner, string method) {
+			routines.RemoveAll(routine => routine.Owner == owner && routine.Method == method);
 		}
 
 		static bool Step(Routine routine) {

@@ -259,12 +259,20 @@ namespace UnityEngine {
 			Engine.AddInvoke(this, methodName, time, repeatRate);
 		}
 
+		public void CancelInvoke(string methodName) {
+			Engine.CancelInvoke(this, methodName);
+		}
+
 		public void StartCoroutine(string methodName) {
-			StartCoroutine((IEnumerator)Engine.Call(this, methodName));
+			Engine.AddCoroutine(this, (IEnumerator)Engine.Call(this, methodName), methodName);
 		}
 
 		public void StartCoroutine(IEnumerator routine) {
-			Engine.AddCoroutine(this, routine);
+			Engine.AddCoroutine(this, routine, null);
+		}
+
+		public void StopCoroutine(string methodName) {
+			Engine.StopCoroutine(this, methodName);
 		}
 
 		public static void print(object message) {
