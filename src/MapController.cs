@@ -40,8 +40,7 @@ public class MapController : MonoBehaviour {
         this.AddPlayerMarker();
 
         // Subscribe to GPS
-        OnlineMapsLocationService GPS = OnlineMapsLocationService.instance;
-        GPS.OnLocationChanged += OnLocationChanged;
+        OnlineMapsLocationService.instance.OnLocationChanged += OnLocationChanged;
 
         // Markers are first drawn after 5 s and then redrawn every 60 s, plus on each GPS change.
         InvokeRepeating("UpdateMobs", 5f, 60f);
@@ -104,57 +103,57 @@ public class MapController : MonoBehaviour {
     }
 
     void SpawnMob(MonsterSpawn spawn) {
-        MonsterRef monster = spawn.Monster;
+        MonsterRef monsterRef = spawn.Monster;
 
         // Calculate distance between user and monster
         Vector2 spawnVector = new Vector2(spawn.Longitude, spawn.Latitude);
         float distance = Vector2.Distance(CurrentPosition, spawnVector);
 
-        Monster monsterRef = Monster.GetMonsterByRef(monster);
+        Monster monster = Monster.GetMonsterByRef(monsterRef);
         Texture2D mobMarker = null;
         // Creatures out of reach show a question-mark marker.
         if (distance < this.distanceLimitMobs) {
-            mobMarker = Resources.Load("Markers/Mobs/Marker_" + monsterRef.Name) as Texture2D;
+            mobMarker = Resources.Load("Markers/Mobs/Marker_" + monster.Name) as Texture2D;
         }
 
         if (mobMarker == null) {
             mobMarker = Resources.Load("Markers/Mobs/Marker_Question") as Texture2D;
         }
 
-        OnlineMapsMarker marker2 = new OnlineMapsMarker();
+        OnlineMapsMarker marker = new OnlineMapsMarker();
 
-        marker2.position = spawnVector;
-        marker2.texture = mobMarker;
+        marker.position = spawnVector;
+        marker.texture = mobMarker;
 
         // Touch event assignment
-        marker2.OnPress += OnMobMarkerClick;
-        marker2.customData = spawn;
+        marker.OnPress += OnMobMarkerClick;
+        marker.customData = spawn;
 
-        OnlineMaps.instance.AddMarker(marker2);
+        OnlineMaps.instance.AddMarker(marker);
     }
 
     void SpawnItem(ItemSpawn spawn) {
-        ItemRef item = spawn.Item;
+        ItemRef itemRef = spawn.Item;
 
         Vector2 spawnVector = new Vector2(spawn.Longitude, spawn.Latitude);
 
-        Item itemRef = Item.GetItemByRef(item);
-        Texture2D itemMarker = Resources.Load("Markers/Items/Marker_" + itemRef.Name) as Texture2D;
+        Item item = Item.GetItemByRef(itemRef);
+        Texture2D itemMarker = Resources.Load("Markers/Items/Marker_" + item.Name) as Texture2D;
 
         if (itemMarker == null) {
             itemMarker = Resources.Load("Markers/Items/Marker_Potion") as Texture2D;
         }
 
-        OnlineMapsMarker marker2 = new OnlineMapsMarker();
+        OnlineMapsMarker marker = new OnlineMapsMarker();
 
-        marker2.position = spawnVector;
-        marker2.texture = itemMarker;
+        marker.position = spawnVector;
+        marker.texture = itemMarker;
 
         // Touch event assignment
-        marker2.OnPress += OnItemMarkerClick;
-        marker2.customData = spawn;
+        marker.OnPress += OnItemMarkerClick;
+        marker.customData = spawn;
 
-        OnlineMaps.instance.AddMarker(marker2);
+        OnlineMaps.instance.AddMarker(marker);
     }
 
     // GPS location change event
@@ -198,9 +197,8 @@ public class MapController : MonoBehaviour {
 
     // Go to AR Scene after clicking on a mob or welcome screen
     public void GoToARScene() {
-        OnlineMapsLocationService GPS = OnlineMapsLocationService.instance;
         // Unsubscribes so the map controller is not called after the scene is unloaded.
-        GPS.OnLocationChanged -= OnLocationChanged;
+        OnlineMapsLocationService.instance.OnLocationChanged -= OnLocationChanged;
 
         // The welcome scene is shown once, in place of the first battle.
         if (PlayerPrefs.GetInt("SeenWelcome") == 0) {
@@ -230,8 +228,6 @@ public class MapController : MonoBehaviour {
         mapUIManager.ShowPanelFoundItem(item.ToString());
 
         // Remove from view
-        OnlineMapsMarker marker2 = (OnlineMapsMarker)marker;
-
-        OnlineMaps.instance.RemoveMarker(marker2, true);
+        OnlineMaps.instance.RemoveMarker((OnlineMapsMarker)marker, true);
     }
 }
