@@ -185,11 +185,11 @@ public class GameManager : MonoBehaviour {
                 if (hitInfo.transform.gameObject.tag == "Monster" && !this.opponentMonster.Dead) {
                     // Start attack or tame
 
-                    MonsterController mController = hitInfo.transform.gameObject.GetComponent<MonsterController>();
+                    MonsterController monsterController = hitInfo.transform.gameObject.GetComponent<MonsterController>();
 
                     // Holding on your own creature charges an attack; holding on the opponent
                     // charges a tame.
-                    if (mController.Mine) {
+                    if (monsterController.Mine) {
                         this.radial.IsActivated = true;
                         // The attack charge time is half of your creature's AttackRate seconds.
                         this.radial.TimeToActivate = this.myMonster.MonsterStats.AttackRate / 2;
@@ -393,10 +393,10 @@ public class GameManager : MonoBehaviour {
         foreach (TamedMonster tamedMonster in this.monsterManager.Team) {
             Monster monster = Monster.GetMonsterByRef(tamedMonster.Monster);
             // Same max-health formula as MonsterController.Initialize; keep the two in step.
-            float newHealth = (monster.BaseHealth / 100) * 20 * tamedMonster.Level - 1;
-            float MaxHealth = monster.BaseHealth + newHealth;
+            float levelBonus = (monster.BaseHealth / 100) * 20 * tamedMonster.Level - 1;
+            float maxHealth = monster.BaseHealth + levelBonus;
 
-            tamedMonster.Health = MaxHealth;
+            tamedMonster.Health = maxHealth;
         }
 
         this.SpawnMyMonster();
@@ -421,11 +421,11 @@ public class GameManager : MonoBehaviour {
         // threshold reaches the next threshold, and at most one level per win.
         int expNeeded = this.CalculateNextLevel(this.currentTeamMember.Level);
 
-        int currentLevelExpTwo = this.CalculateNextLevel(this.currentTeamMember.Level - 1);
+        int currentLevelExp = this.CalculateNextLevel(this.currentTeamMember.Level - 1);
 
         bool leveled = false;
         this.currentTeamMember.Exp += expEarned;
-        if (this.currentTeamMember.Exp - currentLevelExpTwo >= expNeeded) {
+        if (this.currentTeamMember.Exp - currentLevelExp >= expNeeded) {
             this.currentTeamMember.Level++;
 
             leveled = true;

@@ -59,8 +59,8 @@ public class MonsterController : MonoBehaviour {
         
         this.MonsterStats = Monster.GetMonsterByRef(monsterRef);
         // Same growth as attack: base 100 at level 2 gives 100 + (1 * 40 - 1) = 139 max health.
-        float newHealth = (this.MonsterStats.BaseHealth / 100) * 20 * level - 1;
-        this.MaxHealth = this.MonsterStats.BaseHealth + newHealth;
+        float levelBonus = (this.MonsterStats.BaseHealth / 100) * 20 * level - 1;
+        this.MaxHealth = this.MonsterStats.BaseHealth + levelBonus;
         this.Health = this.MaxHealth;
     }
 

@@ -78,16 +78,15 @@ public class MonsterWidget : MonoBehaviour {
     /// This uses a potion to restore some of the monster's health, capped at its maximum.
     /// </summary>
     public void PotionClicked() {
-        ItemRef potionRef = ItemRef.Potion;
-        if (monsterManager.ItemBag.Contains(potionRef)) {
-            Item i = Item.GetItemByRef(potionRef); // get potion stats
-            monsterManager.RemoveItemFromBag(potionRef); // remove pot
+        if (monsterManager.ItemBag.Contains(ItemRef.Potion)) {
+            Item potion = Item.GetItemByRef(ItemRef.Potion); // get potion stats
+            monsterManager.RemoveItemFromBag(ItemRef.Potion); // remove pot
             // now add to monster
             Monster mobNoLevelStats = Monster.GetMonsterByRef(myMonster.Monster);
-            float levelDifference = (mobNoLevelStats.BaseHealth / 100f * 20f * myMonster.Level) - 1;
-            float maxHealth = mobNoLevelStats.BaseHealth + levelDifference;
+            float levelBonus = (mobNoLevelStats.BaseHealth / 100f * 20f * myMonster.Level) - 1;
+            float maxHealth = mobNoLevelStats.BaseHealth + levelBonus;
 
-            myMonster.Health += i.Power; // add the potion's power
+            myMonster.Health += potion.Power; // add the potion's power
 
             GameObject.Find( "Sound - Heal" ).GetComponent<AudioSource>().Play();
 
